@@ -1,0 +1,34 @@
+using Microsoft.Web.WebView2;
+using System.Windows;
+using System.Windows.Controls;
+using Layui.Core;
+using Layui.Core.AppHelper;
+using Layui.Core.CommandExtension;
+using Layui.Core.CommandParser;
+using Layui.Core.Debug;
+using Layui.Core.LogHelper;
+using static Layui.Core.ModbusHelper;
+using LayUI.Wpf.Controls;
+using System.Windows.Threading;
+using Layui.Core.ConfigHelper;
+
+
+namespace MotorManagerPage.Views
+{
+    /// <summary>
+    /// Upgrade.xaml 的交互逻辑
+    /// </summary>
+    public partial class Upgrade : UserControl
+    {
+       
+        /// <summary>
+        /// Registered as a singleton, so the container builds this view once and reuses it.
+        /// </summary>
+        public Upgrade()
+        {
+            InitializeComponent();
+        }
+        
+
+    }
+}
