@@ -40,6 +40,7 @@ namespace WaveformLibrary
 
         public HoverInfo()
         {
+            InitializeComponent();
             DataItems = new List<DataItem>();
             // Bindings in this control resolve against its own properties, replacing any
             // DataContext inherited from the parent.
