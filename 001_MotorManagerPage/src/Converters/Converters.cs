@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-using static MotorManagerPage.ViewModels.WriteReadViewModel;
 
 namespace MotorManagerPage.Converters
 {

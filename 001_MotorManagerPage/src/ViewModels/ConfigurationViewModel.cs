@@ -1,7 +1,5 @@
-using DeviceManagerUtils.Enums;
 using Layui.Core.Base;
 using Layui.Core.Common.CommonDeviceHid.Enum;
-using Layui.Core.Common.CommonLog;
 using LayUI.Wpf.Global;
 using Prism.Commands;
 using Prism.Ioc;

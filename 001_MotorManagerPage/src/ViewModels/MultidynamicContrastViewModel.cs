@@ -13,11 +13,10 @@ namespace MotorManagerPage.ViewModels
     using SciChart.Charting.Model.ChartSeries;
     using SciChart.Charting.ViewportManagers;
     using SciChart.Data.Model;
-    using SYDENOR.Common;
-    using SYDENOR.Common.CommonDevice;
-    using SYDENOR.Common.CommonDevice.EntityOut;
-    using SYDENOR.CommonDevice;
-    using StatusViewModel;
+    using SF.Common;
+    using SF.Common.CommonDevice;
+    using SF.Common.CommonDevice.EntityOut;
+    using SF.CommonDevice;
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Layui.Core.Base;
 using Layui.Core.Common;
 using Layui.Core.Common.CommonBase;
 using Layui.Core.Common.CommonDeviceHid.Enum;
-using LayUI.Wpf.Utils;
 using MotorManagerPage.Model;
 using Prism.Commands;
 using Prism.Ioc;

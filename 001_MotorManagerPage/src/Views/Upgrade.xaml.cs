@@ -3,14 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using Layui.Core;
 using Layui.Core.AppHelper;
-using Layui.Core.CommandExtension;
-using Layui.Core.CommandParser;
-using Layui.Core.Debug;
-using Layui.Core.LogHelper;
-using static Layui.Core.ModbusHelper;
 using LayUI.Wpf.Controls;
 using System.Windows.Threading;
-using Layui.Core.ConfigHelper;
 
 
 namespace MotorManagerPage.Views
