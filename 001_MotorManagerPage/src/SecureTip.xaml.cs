@@ -50,9 +50,9 @@ namespace MotorManagerPage
         private void Timer_Tick(object sender, EventArgs e)
         {
 
-            // Time passes zero only after 0 has been shown. Starting from 5, the callback runs on
-            // the sixth tick, about six seconds after loading.
-            if (time < 0)
+            // The count shown last was 1. Starting from 5, the callback runs on the fifth tick, as
+            // the count ends, about five seconds after loading.
+            if (time <= 0)
             {
                 this.CountdownEnd?.Invoke();
                 timer.Stop();

@@ -130,8 +130,7 @@ namespace MotorManagerPage.Converters
     public class ConnectionStateToTextConverter : IValueConverter
     {
         /// <summary>
-        /// Returns the literal markup text, not a resolved translation; binding it to Text shows
-        /// the braces as written.
+        /// Returns the state's name; any other value shows the disconnected name.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -140,18 +139,18 @@ namespace MotorManagerPage.Converters
                 switch (state)
                 {
                     case ConnectionState.Connected:
-                        return "{ex:Language 已连接}";
+                        return "已连接";
                     case ConnectionState.Writing:
-                        return "{ex:Language 写入中}";
+                        return "写入中";
                     case ConnectionState.WriteComplete:
-                        return "{ex:Language 写入完成}";
+                        return "写入完成";
                     case ConnectionState.Disconnected:
-                        return "{ex:Language 未连接}";
+                        return "未连接";
                     default:
-                        return "{ex:Language 未连接}";
+                        return "未连接";
                 }
             }
-            return "{ex:Language 未连接}";
+            return "未连接";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -15,8 +15,8 @@ namespace MotorManagerPage.UserControls
     public partial class NoniusControl : UserControl
     {
         /// <summary>
-        /// Changing either bound only invalidates the visual. Cursor values are re-clamped and
-        /// repositioned only when a cursor value changes or UpdateCursorPositions runs.
+        /// Changing either bound re-clamps and repositions the cursors, as a cursor value change
+        /// does.
         /// </summary>
         public static readonly DependencyProperty MinimumProperty =
             DependencyProperty.Register("Minimum", typeof(double), typeof(NoniusControl), new PropertyMetadata(0.0, OnRangeChanged));
@@ -103,6 +103,7 @@ namespace MotorManagerPage.UserControls
         static void OnRangeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (NoniusControl)d;
+            control.UpdateCursorPositions();
             control.InvalidateVisual();
         }
         /// <summary>

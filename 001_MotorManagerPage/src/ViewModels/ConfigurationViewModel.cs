@@ -483,9 +483,8 @@ namespace MotorManagerPage.ViewModels
                             break;
                         }
                         // TapId is a byte, so it can never exceed 255. This check rejects 0 and
-                        // anything from 129 to 255. The warning text says 1-127, yet 128 still
-                        // passes.
-                        if (taskParam.TapId <= 0 || taskParam.TapId > 128)
+                        // anything from 128 to 255, as the warning text says 1-127.
+                        if (taskParam.TapId <= 0 || taskParam.TapId > 127)
                         {
                             LayMessage.Warning($"{language.GetValue("请选择电调ID在[1-127]")}");
                             break;

@@ -176,13 +176,6 @@ namespace MotorManagerPage.ViewModels
             _viewportManager = new DefaultViewportManager();
             // 初始化缩放命令
             ZoomExtentsCommand = new RelayCommand(ExtentsZoomExtents);
-            if (_chartFlushTimer == null)
-            {
-                _chartFlushTimer = new DispatcherTimer();
-                _chartFlushTimer.Interval = TimeSpan.FromMilliseconds(_flushIntervalMs);
-                _chartFlushTimer.Tick += ChartFlushTimer_Tick;
-                _chartFlushTimer.Start();
-            }
         }
         /// <summary>
         /// 重置视图
@@ -212,6 +205,14 @@ namespace MotorManagerPage.ViewModels
             DatalinkProtocol.Instance._devices.Clear();
             // Rebuilds all series, so data drawn before the page loads again is discarded.
             UpdateChart();
+            // The timer is made on every load, because leaving the page stops and drops it.
+            if (_chartFlushTimer == null)
+            {
+                _chartFlushTimer = new DispatcherTimer();
+                _chartFlushTimer.Interval = TimeSpan.FromMilliseconds(_flushIntervalMs);
+                _chartFlushTimer.Tick += ChartFlushTimer_Tick;
+                _chartFlushTimer.Start();
+            }
 
         }
         /// <summary>
@@ -233,8 +234,8 @@ namespace MotorManagerPage.ViewModels
         {
             base.OnNavigatedFrom(navigationContext);
 
-            // Stops the timer and detaches Tick before dropping the reference. Only the
-            // constructor creates it.
+            // Stops the timer and detaches Tick before dropping the reference. The next load
+            // creates it again.
             StopChartFlushTimer();
             // The serial read is stopped only when leaving for a page outside GetPageKeysBySerial.
             if (!GetPageKeysBySerial().Contains(navigationContext.Uri.ToString()))
@@ -554,9 +555,9 @@ namespace MotorManagerPage.ViewModels
                                 }
                                 if (!CheckIfIdExist(CheckItems, id))
                                 {
-                                    // New IDs are labelled and coloured by the running number, in
-                                    // order of first appearance in the file, not by their ID.
-                                    CheckItems.Add(new CheckItem { Content = language.GetValue("电调").ToString() + number.ToString() + "(ID:" + id.ToString() + ")", IsChecked = true, ItemColor = new SolidColorBrush(GetColor(number)) });
+                                    // New IDs are labelled and coloured by their ID, which
+                                    // AppendToChart also uses for the series index.
+                                    CheckItems.Add(new CheckItem { Content = language.GetValue("电调").ToString() + id.ToString() + "(ID:" + id.ToString() + ")", IsChecked = true, ItemColor = new SolidColorBrush(GetColor(id)) });
                                     number = number + 1;
                                 }
                             });

@@ -108,12 +108,6 @@ namespace MotorManagerPage.Views
                                 maxY = Math.Max(maxY, yValue);
 
                             }
-                            // This keeps the range from collapsing to zero height. With min and
-                            // max both 3, max becomes 4.
-                            if (minY >= maxY)
-                            {
-                                maxY = minY + 1;
-                            }
                         }
 
                     }
@@ -124,6 +118,12 @@ namespace MotorManagerPage.Views
                 {
                     minY = 0;
                     maxY = 1;
+                }
+                // This keeps the range from collapsing to zero height. With min and max both 3,
+                // max becomes 4.
+                if (minY >= maxY)
+                {
+                    maxY = minY + 1;
                 }
 
                 axis.VisibleRange = new DoubleRange(minY, maxY);
@@ -167,7 +167,6 @@ namespace MotorManagerPage.Views
             // The tip calls TipEnd when its countdown ends or its button is clicked.
             SecureTip secureTip = new SecureTip(() => TipEnd());
             secureTip.Show();
-            grid1.IsEnabled = true;
         }
 
         public void TipEnd()
