@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SF.Common;
 using SF.Common.CommonDevice;
 using SF.Common.CommonDevice.EntityOut;
 
@@ -110,6 +111,8 @@ namespace SF.CommonDevice
         public DeviceTapData Sample(double seconds)
         {
             double wave = Math.Sin(seconds + Slot);
+            // Every third ten seconds the ESC reports MOS over-temperature (bit 6).
+            int status = (int)(seconds / 10) % 3 == 2 ? 1 << 6 : 0;
             return new DeviceTapData
             {
                 DeviceTapId = Id,
@@ -120,8 +123,8 @@ namespace SF.CommonDevice
                 DataTempMos = Math.Round(35 + Math.Min(seconds, 300) / 20 + Slot, 1),
                 DataTempCap = Math.Round(32 + Math.Min(seconds, 300) / 25 + Slot, 1),
                 DataTempMotor = Math.Round(40 + Math.Min(seconds, 300) / 15 + Slot, 1),
-                DataStatus = 0,
-                DataStatusName = "",
+                DataStatus = status,
+                DataStatusName = DeviceErr.GetDeviceErrName(Convert.ToString(status, 2).PadLeft(16, '0')),
                 DataTime = DateTime.Now
             };
         }
