@@ -757,9 +757,9 @@ namespace MotorManagerPage.ViewModels
                     }
 
                     // After a file load, the series index is the number after the 电调 label minus
-                    // 1. For CSV loads that number is the device ID (see
-                    // EnsureCheckItemForDevice), so it matches the DeviceTapId - 1 index used by
-                    // AppendToChart.
+                    // 1. For CSV and CDAT loads that number is the device ID (see
+                    // EnsureCheckItemForDevice and ReadAndParseCdatAsync), so it matches the
+                    // DeviceTapId - 1 index used by AppendToChart.
                     if (ImportFlag)
                     {
                         // 提取ID 使用正则表达式提取 ID
