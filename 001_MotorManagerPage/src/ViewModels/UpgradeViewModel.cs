@@ -13,6 +13,7 @@ using SF.Common;
 using SF.Common.CommonDevice;
 using SF.Common.CommonDevice.EntityOut;
 using SF.CommonDevice;
+using SharpCompress.Archives;
 using SharpCompress.Common;
 using SharpCompress.Readers;
 using SharpCompress.Writers;
@@ -320,12 +321,11 @@ namespace MotorManagerPage.ViewModels
                 Directory.CreateDirectory(targetPath);
             }
 
-            // ReaderFactory detects the archive format from the stream content, not from the
-            // extension, which is checked earlier only to reject unsupported file types.
-            using (Stream fileStream = File.OpenRead(sourcePath))
-            using (var reader = ReaderFactory.Open(fileStream))
+            // ArchiveFactory detects the archive format (zip, rar or 7z) from the file content, not
+            // from the extension, which is checked earlier only to reject unsupported file types.
+            using (var archive = ArchiveFactory.Open(sourcePath))
             {
-                reader.WriteAllToDirectory(targetPath, new ExtractionOptions()
+                archive.WriteToDirectory(targetPath, new ExtractionOptions()
                 {
                     ExtractFullPath = true,
                     Overwrite = true
