@@ -1,11 +1,13 @@
-// Stand-in for the device SDK's data link protocol (SF.CommonDevice). The data link and the four
-// ESCs on it are simulated in memory; every task answers from their state.
+// Stand-in for the device SDK's data link protocol (SF.CommonDevice). The data link and the ESCs
+// on it (as many as the setting SimulatedEscCount gives, four when it is missing) are simulated in
+// memory; every task answers from their state.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Layui.Core.AppHelper;
 using Layui.Core.Common.CommonDeviceHid.Enum;
 using Layui.Core.Model;
 using SF.Common;
@@ -19,7 +21,7 @@ namespace SF.CommonDevice
         private const int LiveDataCallbackType = 1;
         private const int FaultDataCallbackType = 2;
 
-        private readonly List<SimulatedEsc> _escs = Enumerable.Range(1, 4).Select(slot => new SimulatedEsc(slot)).ToList();
+        private readonly List<SimulatedEsc> _escs = Enumerable.Range(1, SimulatedEscCount()).Select(slot => new SimulatedEsc(slot)).ToList();
         private string _dataLinkFirmware = "V1.0.0";
         private Action<int, object> _callback;
         private int _callbackType;
@@ -98,20 +100,18 @@ namespace SF.CommonDevice
                         break;
                     }
                 case EnumTaskType.ChangeId:
-                    foreach (var tap in device.DeviceInfos.Where(t => t.IsChangeId || t.IsChangeIdOil))
-                    {
-                        var esc = FindBySlot(tap.DeviceTapId);
-                        if (esc != null && tap.IsChangeId) esc.Id = iCommon.ConvertToIntSafe(tap.DeviceTapNo);
-                        if (esc != null && tap.IsChangeIdOil) esc.Channel = iCommon.ConvertToIntSafe(tap.DeviceTapNoOil);
-                        tap.IsChangeId = false;
-                        tap.IsChangeIdOil = false;
-                    }
                     status?.Invoke(true);
                     break;
                 case EnumTaskType.Save:
                     {
                         var esc = param?.Tap == null ? null : FindBySlot(param.Tap.DeviceTapId);
                         if (esc == null) { status?.Invoke(false); break; }
+                        // An edited ID or throttle channel is written with the save that the module
+                        // sends after checking it.
+                        if (param.Tap.IsChangeId) esc.Id = iCommon.ConvertToIntSafe(param.Tap.DeviceTapNo);
+                        if (param.Tap.IsChangeIdOil) esc.Channel = iCommon.ConvertToIntSafe(param.Tap.DeviceTapNoOil);
+                        param.Tap.IsChangeId = false;
+                        param.Tap.IsChangeIdOil = false;
                         esc.ReadSettingsFrom(param.Tap, param.type);
                         status?.Invoke(true);
                         break;
@@ -171,6 +171,15 @@ namespace SF.CommonDevice
                         break;
                     }
             }
+        }
+
+        /// <summary>
+        /// The number of simulated ESCs: the setting SimulatedEscCount, 4 when it is missing.
+        /// </summary>
+        private static int SimulatedEscCount()
+        {
+            var value = ConfigHelper.ReadValue("SimulatedEscCount");
+            return value == null ? 4 : iCommon.ConvertToIntSafe(value);
         }
 
         private SimulatedEsc FindBySlot(int slot)
