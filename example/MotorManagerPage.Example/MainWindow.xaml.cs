@@ -35,6 +35,7 @@ namespace MotorManagerPage.Example
 
         private readonly IContainerExtension _container;
         private FrameworkElement _currentPage;
+        private string _currentPageName;
 
         public MainWindow(IContainerExtension container)
         {
@@ -42,7 +43,7 @@ namespace MotorManagerPage.Example
             _container = container;
             container.Resolve<IEventAggregator>().GetEvent<GlobalLoadingEvent>().Subscribe(loading => Dispatcher.BeginInvoke(new Action(() =>
             {
-                loadingText.Text = loading.Item2;
+                loadingText.Text = string.IsNullOrEmpty(loading.Item2) ? "加载中…" : loading.Item2;
                 loadingText.Visibility = loading.Item1 ? Visibility.Visible : Visibility.Collapsed;
             })));
             // A full-screen chart sends 0 to hide the page buttons, and 1 to show them again.
@@ -64,11 +65,13 @@ namespace MotorManagerPage.Example
         }
 
         /// <summary>
-        /// Refused while the data link holds the page; otherwise the current page may refuse, then
-        /// it is left and the new one shown, each told with the new page's name.
+        /// Nothing to do for the page shown. Refused while the data link holds the page; otherwise
+        /// the current page may refuse, then it is left and the new one shown, each told with the
+        /// new page's name.
         /// </summary>
         private void Navigate(string pageName, Func<FrameworkElement> createPage)
         {
+            if (pageName == _currentPageName) return;
             if (DatalinkProtocol.Instance.IsNotAllowPage)
             {
                 MessageBox.Show("当前操作未完成，不能切换页面", "提示");
@@ -83,6 +86,7 @@ namespace MotorManagerPage.Example
                 current.OnNavigatedFrom(context);
             }
             _currentPage = createPage();
+            _currentPageName = pageName;
             pageContent.Content = _currentPage;
             (_currentPage.DataContext as INavigationAware)?.OnNavigatedTo(context);
         }

@@ -36,11 +36,8 @@ namespace Layui.Core.Base
 
         public LayuiViewModelBase(IContainerExtension container)
         {
-            Container = container;
             Event = container.Resolve<IEventAggregator>();
         }
-
-        protected IContainerExtension Container { get; }
 
         public IEventAggregator Event { get; }
 

@@ -15,13 +15,13 @@ namespace SciChart.Charting.Visuals.Axes
 {
     public enum AutoRange
     {
-        Once,
         Always,
         Never
     }
 
     /// <summary>
-    /// An axis: it keeps its visible range and raises VisibleRangeChanged when the range changes.
+    /// An axis: it keeps its visible range and raises VisibleRangeChanged when the range changes to
+    /// one of other bounds.
     /// </summary>
     public class NumericAxis : FrameworkElement
     {
@@ -46,6 +46,7 @@ namespace SciChart.Charting.Visuals.Axes
 
         private static void OnVisibleRangeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            if (Equals(e.OldValue, e.NewValue)) return;
             var axis = (NumericAxis)d;
             axis.VisibleRangeChanged?.Invoke(axis, new VisibleRangeChangedEventArgs());
         }

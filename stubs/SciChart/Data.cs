@@ -27,6 +27,19 @@ namespace SciChart.Data.Model
         IComparable IRange.Min => Min;
 
         IComparable IRange.Max => Max;
+
+        /// <summary>
+        /// Two ranges are equal when their bounds are.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is DoubleRange other && Min.Equals(other.Min) && Max.Equals(other.Max);
+        }
+
+        public override int GetHashCode()
+        {
+            return Min.GetHashCode() * 31 + Max.GetHashCode();
+        }
     }
 }
 

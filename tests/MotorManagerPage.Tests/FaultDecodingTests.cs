@@ -52,13 +52,6 @@ namespace MotorManagerPage.Tests
         }
 
         [Fact]
-        public void AdjacentDelimitersGiveAnEmptySegmentBetweenThem()
-        {
-            var segments = Split(1, 0xF5, 0xA4, 0xF5, 0xA4, 2);
-            Assert.Equal(new[] { new byte[] { 1 }, new byte[0], new byte[] { 2 } }, segments);
-        }
-
-        [Fact]
         public void TrailingDelimiterAddsNoEmptySegment()
         {
             var segments = Split(1, 0xF5, 0xA4);

@@ -93,7 +93,7 @@ namespace MotorManagerPage.ViewModels
 
         /// <summary>
         /// Guards ExecuteClick against a second command starting while one is running. It is reset
-        /// in ExecuteClick's finally block.
+        /// when the command's work ends, in the finally block around the work.
         /// </summary>
         private bool Isworking = false;
 
@@ -233,6 +233,8 @@ namespace MotorManagerPage.ViewModels
                 }
                 doTaskCmd("黑盒子", async () =>
                 {
+                    try
+                    {
                     if (cmdType == "扫描")
                     {
                         await DatalinkProtocol.Instance.doInfo(EnumTaskType.ESC_GET_FLIGHT_FAULT);
@@ -330,11 +332,15 @@ namespace MotorManagerPage.ViewModels
                             System.IO.File.WriteAllBytes(saveFileDialog.FileName, allData);
                         }
                     }
+                    }
+                    finally
+                    {
+                        Isworking = false;
+                    }
                 }, "");
             }
             finally
             {
-                Isworking = false;
             }
         }
         /// <summary>

@@ -687,6 +687,7 @@ namespace MotorManagerPage.ViewModels
                             for (int i = 1; i < CheckItems.Count; i++)
                             {
                                 CheckItems[i].IsChecked = true;
+                                ExecuteOnCheckedCommand(CheckItems[i]);
                             }
 
                         }
@@ -716,6 +717,7 @@ namespace MotorManagerPage.ViewModels
                             for (int i = 1; i < CheckItems.Count; i++)
                             {
                                 CheckItems[i].IsChecked = false;
+                                ExecuteOnCheckedCommand(CheckItems[i]);
                             }
 
                         }
@@ -724,10 +726,10 @@ namespace MotorManagerPage.ViewModels
                 }
                 else
                 {
-                    // Live mode: the ID in "(ID:n)" is looked up in _devices, and that position is
-                    // the series index. This is the same mapping FindChartDataIndexByDeviceId
-                    // uses.
-                    for (var i = 0; i < DatalinkProtocol.Instance._devices.Count; i++)
+                    // Live mode, when no file is loaded: the ID in "(ID:n)" is looked up in _devices,
+                    // and that position is the series index. This is the same mapping
+                    // FindChartDataIndexByDeviceId uses.
+                    for (var i = 0; !ImportFlag && i < DatalinkProtocol.Instance._devices.Count; i++)
                     {
                         // 提取ID 使用正则表达式提取 ID
                         Match match = Regex.Match(item.Content, @"ID:(\d+)");
