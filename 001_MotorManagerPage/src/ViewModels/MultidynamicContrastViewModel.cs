@@ -353,7 +353,7 @@ namespace MotorManagerPage.ViewModels
                 };
 
                 // Set even when the dialog is cancelled. It stays true until 开始 clears it, and
-                // while true the checkbox handler also maps by label number.
+                // while true the checkbox handler maps by label number instead of the live IDs.
                 ImportFlag = true;
                 if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
