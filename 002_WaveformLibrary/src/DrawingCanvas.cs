@@ -98,9 +98,9 @@ namespace WaveformLibrary
             this.UpdateLayout();//强制实施渲染，才能获取到实际大小
             double h = control.ActualHeight;
             double H = this.ActualHeight;
-            // For example, with H = 300, h = 50 and Y = 280, Y becomes 250, and the top is then
-            // set to 255.
-            if (point.Y + h > H) point.Y = H - h;
+            // The top is set 5 pixels below the point, so the clamp keeps that offset inside the
+            // canvas: with H = 300, h = 50 and Y = 280, Y becomes 245 and the top 250.
+            if (point.Y + 5 + h > H) point.Y = H - h - 5;
             Canvas.SetLeft(control, point.X + 5);
             Canvas.SetTop(control, point.Y + 5);
             Panel.SetZIndex(control, 1000);//让提示层显示在最前端
