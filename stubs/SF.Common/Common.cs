@@ -1,6 +1,7 @@
 // Stand-in for the device SDK's helpers and option lists (SF.Common).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace SF.Common
 {
@@ -15,11 +16,12 @@ namespace SF.Common
         }
 
         /// <summary>
-        /// The value as a double; 0 when it is not a number.
+        /// The value as a double, written with a decimal point whatever the culture; 0 when it is
+        /// not a number.
         /// </summary>
         public static double ToDoubleSafe(object value)
         {
-            return double.TryParse(value?.ToString(), out var result) ? result : 0;
+            return double.TryParse(value?.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out var result) ? result : 0;
         }
 
         /// <summary>

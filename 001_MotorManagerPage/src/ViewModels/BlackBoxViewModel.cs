@@ -109,8 +109,8 @@ namespace MotorManagerPage.ViewModels
 
         /// <summary>
         /// Raw frames kept from the last successful parse of each kind. Save writes them back out
-        /// in the order local, history, other. Each starts empty, so saving before any read writes
-        /// only what has been parsed so far.
+        /// in the order local, history, other. Each starts empty, and is emptied again by a read,
+        /// scan, load or clear, so a save writes only what has been parsed since then.
         /// </summary>
         private byte[] LocalByte_Save = new byte[0];
         private byte[] HistoryByte_Save = new byte[0];
@@ -221,7 +221,7 @@ namespace MotorManagerPage.ViewModels
                 }
                 Isworking = true;
                 // These four commands replace the shown data, so the old tables and summaries are
-                // cleared first. Save keeps them, because it writes the buffers behind them.
+                // cleared first, with the buffers behind them that save writes. Save keeps them.
                 if (cmdType=="读取" || cmdType=="扫描" || cmdType=="载入" || cmdType=="清空")
                 {
                     FaultRecordList?.Clear();
@@ -230,6 +230,9 @@ namespace MotorManagerPage.ViewModels
                     TabItemOtherESCFaultDataList?.Clear();
                     EstFaultDate = "";
                     EstFaultQty = "";
+                    LocalByte_Save = new byte[0];
+                    HistoryByte_Save = new byte[0];
+                    OtherByte_Save = new byte[0];
                 }
                 doTaskCmd("黑盒子", async () =>
                 {

@@ -499,7 +499,7 @@ namespace MotorManagerPage.ViewModels
                             LayMessage.Warning($"{language.GetValue("ID必须是1-127")}");
                             break;
                         }
-                        if (iCommon.ConvertToIntSafe(taskParam.Tap.DeviceTapNoOil) <= 0)
+                        if (iCommon.ConvertToIntSafe(taskParam.Tap.DeviceTapNoOil) <= 0 || iCommon.ConvertToIntSafe(taskParam.Tap.DeviceTapNoOil) > 20)
                         {
                             LayMessage.Warning($"{language.GetValue("油门通道必须是1-20")}");
                             break;

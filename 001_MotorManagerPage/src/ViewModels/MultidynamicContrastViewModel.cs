@@ -23,6 +23,7 @@ namespace MotorManagerPage.ViewModels
     using System.Collections.ObjectModel;
     using System.Data;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -367,31 +368,40 @@ namespace MotorManagerPage.ViewModels
                         }
                     });
                     string[] files = openFileDialog.FileNames;
-                    foreach (var file in files)
+                    // A file that cannot be read or parsed ends the import with a message; the files
+                    // before it stay on the chart, and the loading state is cleared below.
+                    try
                     {
-                        string ext = Path.GetExtension(file).ToLower();
-                        if (ext == ".cdat")
+                        foreach (var file in files)
                         {
-                            // 异步读取并解析文件
-                            List<DeviceTapData> datas = await Task.Run(() => ReadAndParseCdatAsync(file));
-
-                            // 将读取的数据添加到图表
-                            AppendToChart(datas);
-                        }
-                        else if (ext == ".csv")
-                        {
-                            // 读取和解析 CSV 文件
-                            List<DeviceTapData> datas = await ReadAndParseCsvAsync(file);
-
-                            // For CSV the checkboxes are created here; the CDAT parser adds its
-                            // own while parsing.
-                            foreach (var data in datas)
+                            string ext = Path.GetExtension(file).ToLower();
+                            if (ext == ".cdat")
                             {
-                                EnsureCheckItemForDevice(data.DeviceTapId);
-                            }
+                                // 异步读取并解析文件
+                                List<DeviceTapData> datas = await Task.Run(() => ReadAndParseCdatAsync(file));
 
-                            AppendToChart(datas);
+                                // 将读取的数据添加到图表
+                                AppendToChart(datas);
+                            }
+                            else if (ext == ".csv")
+                            {
+                                // 读取和解析 CSV 文件
+                                List<DeviceTapData> datas = await ReadAndParseCsvAsync(file);
+
+                                // For CSV the checkboxes are created here; the CDAT parser adds its
+                                // own while parsing.
+                                foreach (var data in datas)
+                                {
+                                    EnsureCheckItemForDevice(data.DeviceTapId);
+                                }
+
+                                AppendToChart(datas);
+                            }
                         }
+                    }
+                    catch (Exception)
+                    {
+                        ShowDialogMessage(language.GetValue("载入失败!").ToString(), language.GetValue("提示").ToString(), false);
                     }
                     // 更新X轴
                     UpdateXAxis();
@@ -770,15 +780,20 @@ namespace MotorManagerPage.ViewModels
                         {
                             // 提取数字ID
                             int id2 = int.Parse(match2.Groups[1].Value) - 1;
-                            SeriesViewModels_main[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_0[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_1[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_2[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_3[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_4[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_5[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_6[id2].IsVisible = item.IsChecked;
-                            SeriesViewModels_7[id2].IsVisible = item.IsChecked;
+                            // IDs outside 1..24 have no series (AppendToChart skips them), so their box
+                            // changes nothing.
+                            if (id2 >= 0 && id2 < SeriesViewModels_main.Count)
+                            {
+                                SeriesViewModels_main[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_0[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_1[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_2[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_3[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_4[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_5[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_6[id2].IsVisible = item.IsChecked;
+                                SeriesViewModels_7[id2].IsVisible = item.IsChecked;
+                            }
                         }
                     }
 
@@ -1254,20 +1269,22 @@ namespace MotorManagerPage.ViewModels
             using (var writer = new StreamWriter(filePath, false, Encoding.UTF8))
             {
                 // Twelve columns. ReadAndParseCsvAsync rejects any file whose column count is not
-                // exactly 12, so adding or removing a column here breaks reloading.
+                // exactly 12, so adding or removing a column here breaks reloading. Numbers are
+                // written with a decimal point whatever the culture, as a decimal comma would split
+                // a value into two columns.
                 writer.WriteLine("ID,实时转速,输出油门,母线电流,母线电压,MOS温度,电容温度,电机温度,电调状态,时间,can,Rate");
                 foreach (var data in snapshot)
                 {
                     writer.WriteLine($"{data.DeviceTapId}," +
-                        $"{data.DataSpeed}," +
-                        $"{data.DataOil}," +
-                        $"{data.DataA}," +
-                        $"{data.DataV}," +
-                        $"{data.DataTempMos}," +
-                        $"{data.DataTempCap}," +
-                        $"{data.DataTempMotor}," +
+                        $"{data.DataSpeed.ToString(CultureInfo.InvariantCulture)}," +
+                        $"{data.DataOil.ToString(CultureInfo.InvariantCulture)}," +
+                        $"{data.DataA.ToString(CultureInfo.InvariantCulture)}," +
+                        $"{data.DataV.ToString(CultureInfo.InvariantCulture)}," +
+                        $"{data.DataTempMos.ToString(CultureInfo.InvariantCulture)}," +
+                        $"{data.DataTempCap.ToString(CultureInfo.InvariantCulture)}," +
+                        $"{data.DataTempMotor.ToString(CultureInfo.InvariantCulture)}," +
                         $"{data.DataStatus}," +
-                        $"{data.Time}," +
+                        $"{data.Time.ToString(CultureInfo.InvariantCulture)}," +
                         $"{strCan}," +
                         $"{DeviceManager.Instance.CurrentDevice.setting4CanRate}"
                         );
@@ -1367,7 +1384,7 @@ namespace MotorManagerPage.ViewModels
                 string binaryStatus = Convert.ToString(deviceTapData.DataStatus, 2).PadLeft(16, '0');
                 deviceTapData.DataStatusName = DeviceErr.GetDeviceErrName(binaryStatus);
                 // An unparsable time leaves valueDataTime at 0.
-                double.TryParse(strDataTime, out double valueDataTime);
+                double.TryParse(strDataTime, NumberStyles.Float, CultureInfo.InvariantCulture, out double valueDataTime);
                 deviceTapData.DataTime = GeneralToolsHelper.ConvertUnixTimestampToDateTime(valueDataTime);
                 #endregion
 

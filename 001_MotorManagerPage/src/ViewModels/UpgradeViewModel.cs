@@ -87,6 +87,10 @@ namespace MotorManagerPage.ViewModels
 
         private string Update_Controller { get; set; }
         private string Update_Hardwareversion { get; set; }
+        // The device type and hardware version that the loaded controller package was chosen for;
+        // loading a data-link package changes the two above but not these.
+        private string UpdateEsc_Controller { get; set; }
+        private string UpdateEsc_Hardwareversion { get; set; }
 
         public ObservableCollection<ElectricalUpgrade> _UpgradeList = new ObservableCollection<ElectricalUpgrade>();
         public UpgradeViewModel(IContainerExtension container) : base(container)
@@ -135,7 +139,7 @@ namespace MotorManagerPage.ViewModels
         /// <summary>
         /// Lets the user pick an upgrade archive for either the data-link unit or the checked
         /// controllers, unpacks it, and fills the version list for that tab. Every failure ends
-        /// quietly with the list left empty, because all exceptions are caught and ignored.
+        /// with the list left empty; an exception is shown as a warning.
         /// </summary>
         public void GetUpdateVersions(UpgradeType upgradeType)
         {
@@ -193,10 +197,10 @@ namespace MotorManagerPage.ViewModels
                     return;
                 }
                 var path = fileDialog.FileName;
-                // Every archive is unpacked into this one fixed folder. ExtractPackage deletes and
-                // recreates it first, so files left over from an earlier package can never be
-                // found by the searches below.
-                string targetPath = @"C:\DataLinkUpdateESCPackage";
+                // Each kind of package is unpacked into its own fixed folder. ExtractPackage deletes
+                // and recreates it first, so files left over from an earlier package of that kind
+                // can never be found by the searches below, and the other kind's package stays.
+                string targetPath = Path.Combine(@"C:\DataLinkUpdateESCPackage", upgradeType.ToString());
                 string extension = Path.GetExtension(path).ToLower();
                 if (!SupportedExtensions.Contains(extension))
                 {
@@ -248,10 +252,15 @@ namespace MotorManagerPage.ViewModels
                     LayMessage.Warning($"{language.GetValue("请选择正确的升级文件")}");
                     return;
                 }
-                // Both upgrade paths take the settings database path as their file parameter; the
-                // INI file is used only to filter the offered versions.
-                _fileNameEsc = check_settings_db3;
-                _fileNameDataLink = check_settings_db3;
+                // Each upgrade path takes its own package's settings database path as its file
+                // parameter; the INI file is used only to filter the offered versions.
+                if (upgradeType == UpgradeType.Esc)
+                {
+                    _fileNameEsc = check_settings_db3;
+                    UpdateEsc_Controller = Update_Controller;
+                    UpdateEsc_Hardwareversion = Update_Hardwareversion;
+                }
+                else _fileNameDataLink = check_settings_db3;
                 // 获取 DataTable 中所有非空的 version 值
                 var versionsInDataTable = versions.AsEnumerable()
                                                     .Where(row => !row.IsNull(1) && !string.IsNullOrEmpty(row[1]?.ToString()))
@@ -301,8 +310,9 @@ namespace MotorManagerPage.ViewModels
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LayMessage.Warning($"{language.GetValue("请选择正确的升级文件")}: {ex.Message}");
             }
             finally
             {
@@ -368,6 +378,13 @@ namespace MotorManagerPage.ViewModels
         public DelegateCommand StartUpgradeCommand1 => _StartUpgradeCommand1 ?? (_StartUpgradeCommand1 = new DelegateCommand(ExecuteStartUpgradeCommand1));
         void ExecuteStartUpgradeCommand1()
         {
+            // Only a version offered by a loaded package is sent; after a scan or a page load
+            // without one, the field shows the current version and there is no file.
+            if (_fileNameDataLink.IsNullOrEmpty() || UpgradeVers_1DataLink?.Contains(UpgradeVerSelect_1DataLink) != true)
+            {
+                LayMessage.Warning($"{language.GetValue("请选择一个固件")}");
+                return;
+            }
             if (IsUploading)
             {
                 LayMessage.Warning($"{language.GetValue("请先升级完成")}");
@@ -489,7 +506,7 @@ namespace MotorManagerPage.ViewModels
             {
                 // Each checked controller must match the hardware version that the archive's
                 // versions were selected for.
-                if (item.HardwareVersion != Update_Hardwareversion)
+                if (item.HardwareVersion != UpdateEsc_Hardwareversion)
                 {
                     LayMessage.Warning($"{language.GetValue("请选择硬件版本一致的电调")}");
                     return;
@@ -547,8 +564,8 @@ namespace MotorManagerPage.ViewModels
                             {
                                 TapId = (byte)tapId,
                                 Tap = DeviceManager.Instance.GetDeviceTap(tapId),
-                                controller = Update_Controller,
-                                hardwareversion = Update_Hardwareversion,
+                                controller = UpdateEsc_Controller,
+                                hardwareversion = UpdateEsc_Hardwareversion,
                                 targetversion = UpgradeVerSelect_2Esc,
                                 param = _fileNameEsc
                             }, step: (message, step, process) =>

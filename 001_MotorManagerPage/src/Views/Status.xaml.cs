@@ -171,7 +171,8 @@ namespace MotorManagerPage.Views
 
         public void TipEnd()
         {
-            grid1.IsEnabled = true;
+            // The switch may have been turned off again while the tip was counting down.
+            grid1.IsEnabled = ThrottleControlSwitch.IsChecked == true;
         }
         private void ThrottleControlSwitch_Unchecked(object sender, RoutedEventArgs e)
         {
