@@ -260,7 +260,10 @@ namespace MotorManagerPage.ViewModels
                     UpdateEsc_Controller = Update_Controller;
                     UpdateEsc_Hardwareversion = Update_Hardwareversion;
                 }
-                else _fileNameDataLink = check_settings_db3;
+                else
+                {
+                    _fileNameDataLink = check_settings_db3;
+                }
                 // 获取 DataTable 中所有非空的 version 值
                 var versionsInDataTable = versions.AsEnumerable()
                                                     .Where(row => !row.IsNull(1) && !string.IsNullOrEmpty(row[1]?.ToString()))
