@@ -15,7 +15,6 @@ using SF.Common.CommonDevice.EntityOut;
 using SF.CommonDevice;
 using SharpCompress.Archives;
 using SharpCompress.Common;
-using SharpCompress.Readers;
 using SharpCompress.Writers;
 using System;
 using System.Collections.Generic;
