@@ -18,9 +18,7 @@ namespace MotorManagerPage.Converters
             ushort statusBits = (ushort)(status & 0xFFFF);
 
             List<string> faultTypes = new List<string>();
-            // The upper bound 14 must match the 15 entries in FaultNames, or the indexer goes out
-            // of range.
-            for (int i = 0; i <= 14; i++)
+            for (int i = 0; i < FaultNames.Length; i++)
             {
                 if ((statusBits & (1 << i)) != 0)
                 {
