@@ -413,20 +413,20 @@ namespace MotorManagerPage.ViewModels
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 EstDevs.Clear();
-                                Dictionary<int, int> keyValuePairs = new Dictionary<int, int>();
+                                Dictionary<int, int> channelsById = new Dictionary<int, int>();
                                 // Bytes 6 to 13 hold eight slots. A non-zero byte is a controller
                                 // Id, and its slot index plus one becomes the channel. For
                                 // example, data[8]=5 gives Id 5 on channel 3.
                                 for (int i = 0; i < 8; i++)
                                 {
-                                    if ((int)data[i + 6] > 0)
+                                    if (data[i + 6] > 0)
                                     {
-                                        keyValuePairs.Add((int)data[i + 6], i + 1);
+                                        channelsById.Add(data[i + 6], i + 1);
                                     }
                                 }
-                                foreach (int key in keyValuePairs.Keys)
+                                foreach (int key in channelsById.Keys)
                                 {
-                                    var devitem = new EstItem(key, language.GetValue("电调").ToString() + key.ToString(), keyValuePairs[key]);
+                                    var devitem = new EstItem(key, language.GetValue("电调").ToString() + key.ToString(), channelsById[key]);
                                     EstDevs.Add(devitem);
                                 }
 
@@ -503,10 +503,9 @@ namespace MotorManagerPage.ViewModels
                     for (int i = 0; i < 16; i++)
                     {
                         FaultRecord faultRecord = new FaultRecord();
-                        int LastFaultPowerOnSequenceNumber = (int)data[46+(2*i)] | (int)data[46 + (2*i)+1]<< 8; ;//最后一次故障上电序号
-                        faultRecord.CumulativeFaultCount = (int)data[14 + (2*i)] |(int)data[14 + (2*i)+1]<<8;//累计故障次数
-                        faultRecord.LastFaultPowerOnSequenceNumber = LastFaultPowerOnSequenceNumber;//最后一次故障上电序号
-                        TimeSeconds= (int)data[78 + (4*i)] | (int)data[78 + (4*i) + 1] << 8 | (int)data[78 + (4*i) + 2] << 16 | (int)data[78 + (4*i) + 3] << 24;
+                        faultRecord.CumulativeFaultCount = data[14 + (2*i)] | data[14 + (2*i)+1] << 8;//累计故障次数
+                        faultRecord.LastFaultPowerOnSequenceNumber = data[46 + (2*i)] | data[46 + (2*i)+1] << 8;//最后一次故障上电序号
+                        TimeSeconds= data[78 + (4*i)] | data[78 + (4*i) + 1] << 8 | data[78 + (4*i) + 2] << 16 | data[78 + (4*i) + 3] << 24;
                         // Splits seconds into hours, minutes and seconds. For example, 3725 s
                         // gives 1 h 2 m 5 s.
                         TimeHour = TimeSeconds / 3600;
@@ -583,17 +582,14 @@ namespace MotorManagerPage.ViewModels
                     }
                     // Bytes 8-9 hold the total fault count and bytes 10-13 hold the total fault
                     // time in seconds. Both are little-endian.
-                    int EstFaultQty = (int)data[8] | (int)data[9] << 8;
+                    int FaultCount = data[8] | data[9] << 8;
                     //10 11 12 13 故障总时长
-                    int EstFaultDate = (int)data[10] | (int)data[11] << 8 | (int)data[12] << 16 | (int)data[13] << 24;
-                    int A = 0;
-                    int M = 0;
-                    int S = 0;
-                    A = EstFaultDate / 3600;
-                    M = (EstFaultDate - A * 3600) / 60;
-                    S = EstFaultDate - A * 3600 - M * 60;
-                    this.EstFaultQty = EstFaultQty.ToString();
-                    this.EstFaultDate =$"{A}" + language.GetValue("时").ToString() + $"{M}" + language.GetValue("分").ToString() + $"{S}" + language.GetValue("秒").ToString();
+                    int TotalSeconds = data[10] | data[11] << 8 | data[12] << 16 | data[13] << 24;
+                    int TotalHour = TotalSeconds / 3600;
+                    int TotalMinute = (TotalSeconds - TotalHour * 3600) / 60;
+                    int TotalSecond = TotalSeconds - TotalHour * 3600 - TotalMinute * 60;
+                    EstFaultQty = FaultCount.ToString();
+                    EstFaultDate =$"{TotalHour}" + language.GetValue("时").ToString() + $"{TotalMinute}" + language.GetValue("分").ToString() + $"{TotalSecond}" + language.GetValue("秒").ToString();
 
                     //解析最后一次故障保存的数据
                     byte[] LocalBytes = data.Skip(144).Take(5170).ToArray();
@@ -767,16 +763,16 @@ namespace MotorManagerPage.ViewModels
                         {
                             // The first two bytes give a byte count. Records are 16 bytes and
                             // start at offset 3. The count is rounded up, so 33 gives 3 records.
-                            int pageNumber = BitConverter.ToUInt16(item.Skip(0).Take(2).ToArray(), 0);
-                            for (int i = 0; i < (pageNumber+16-1)/16; i++)
+                            int byteCount = BitConverter.ToUInt16(item.Take(2).ToArray(), 0);
+                            for (int i = 0; i < (byteCount+16-1)/16; i++)
                             {
                                 byte[] PowercounterRAM = item.Skip(3 + (i*16)).Take(2).ToArray();
                                 byte[] CumulativeTime = item.Skip(3 + (i * 16)+2).Take(4).ToArray();
                                 byte[] FaultTypeLow = item.Skip(3 + (i * 16) + 6).Take(3).ToArray();
-                                byte _thedate = item.Skip(3 + (i * 16) + 9).Take(1).ToArray()[0];
+                                byte InputThrottle = item.Skip(3 + (i * 16) + 9).Take(1).ToArray()[0];
                                 byte[] MotorPhasecurrent = item.Skip(3 + (i * 16) + 10).Take(2).ToArray();
-                                byte[] ThrottleSolution = item.Skip(3 + (i * 16) + 12).Take(2).ToArray();
-                                byte BusVoltage = item.Skip(3 + (i * 16) + 14).Take(1).ToArray()[0];
+                                byte[] BusVoltage = item.Skip(3 + (i * 16) + 12).Take(2).ToArray();
+                                byte MaxTemperature = item.Skip(3 + (i * 16) + 14).Take(1).ToArray()[0];
                                 // Cumulative time is stored in hundredths of a second. For
                                 // example, 365012 gives 3650 s, which is 1 h 0 m 50 s, plus 12
                                 // hundredths shown as 120 ms.
@@ -790,10 +786,10 @@ namespace MotorManagerPage.ViewModels
                                 HistoryFaultDataDto historyFaultDataDto = new HistoryFaultDataDto();
                                 historyFaultDataDto.PowerOnCount = BitConverter.ToUInt16(PowercounterRAM, 0);
                                 historyFaultDataDto.CumulativeRunTime = string.Format("{0}时{1}分{2}秒{3}毫秒", TimeHour, TimeMinute, TimeSecond, TimeMill*10);
-                                historyFaultDataDto.Voltage = BitConverter.ToInt16(ThrottleSolution, 0) / 10.0f;
+                                historyFaultDataDto.Voltage = BitConverter.ToInt16(BusVoltage, 0) / 10.0f;
                                 historyFaultDataDto.MaxPhaseCurrent = BitConverter.ToInt16(MotorPhasecurrent, 0)/10.0f;
-                                historyFaultDataDto.InputThrottle = _thedate;
-                                historyFaultDataDto.MaxTemperature = BusVoltage;
+                                historyFaultDataDto.InputThrottle = InputThrottle;
+                                historyFaultDataDto.MaxTemperature = MaxTemperature;
                                 // Only the low two bytes of the three-byte fault field are
                                 // decoded.
                                 historyFaultDataDto.FaultType = IdentifyFaultTypeHelper.DecodeFaults(BitConverter.ToUInt16(FaultTypeLow.Take(2).ToArray(), 0));
@@ -824,8 +820,8 @@ namespace MotorManagerPage.ViewModels
                 // 检验数据头
                 if (data.Take(5).ToArray().SequenceEqual(new byte[] { 0xF5, 0xA4, 0x5B, 0x0F, 0x00 }))
                 {
-                    Dictionary<int, List<OtherESCFaultDataDto>> keyValuePairs = new Dictionary<int, List<OtherESCFaultDataDto>>();
-                    Dictionary<int, int> keyValuePairs2 = new Dictionary<int, int>();
+                    Dictionary<int, List<OtherESCFaultDataDto>> rowsByEsc = new Dictionary<int, List<OtherESCFaultDataDto>>();
+                    Dictionary<int, int> blockCountByEsc = new Dictionary<int, int>();
                     byte[] Delimiter = { 0xF5, 0xA4, 0x5B, 0x0F, 0x00 };
                     List<byte[]> result = SplitByteArrayByDelimiter(data, Delimiter);
                     for (int ii = 0; ii < result.Count; ii++)
@@ -834,20 +830,20 @@ namespace MotorManagerPage.ViewModels
                         {
                             // Each segment starts with a 2-byte byte count, rounded up to whole
                             // 128-byte blocks, then a count byte. Blocks begin at offset 3.
-                            int pageNumber = result[ii][0] | result[ii][1] << 8;
+                            int byteCount = result[ii][0] | result[ii][1] << 8;
                             int faultcount = result[ii].Skip(2).Take(1).ToArray()[0];
-                            for (int ij=0;ij< (pageNumber + 128-1)/128;ij++)
+                            for (int ij=0;ij< (byteCount + 128-1)/128;ij++)
                             {
                                 // A block's layout is controller number (1 byte), power-on count
                                 // (2 bytes, little-endian), then six 20-byte rows.
-                                int fc = result[ii].Skip(3+(128*ij)).Take(1).ToArray()[0];
-                                if (!keyValuePairs.ContainsKey(fc))
+                                int escNumber = result[ii].Skip(3+(128*ij)).Take(1).ToArray()[0];
+                                if (!rowsByEsc.ContainsKey(escNumber))
                                 {
-                                    keyValuePairs.Add(fc, new List<OtherESCFaultDataDto>());
-                                    keyValuePairs2.Add(fc,0);
+                                    rowsByEsc.Add(escNumber, new List<OtherESCFaultDataDto>());
+                                    blockCountByEsc.Add(escNumber,0);
                                 }
                                 // Counts the blocks seen per controller. The total becomes BagNum.
-                                keyValuePairs2[fc] = keyValuePairs2[fc] + 1;
+                                blockCountByEsc[escNumber] = blockCountByEsc[escNumber] + 1;
                                 int powercount=result[ii].Skip(3 + (128 * ij)+1).Take(2).ToArray()[0] | result[ii].Skip(3 + (128 * ij) + 2).Take(2).ToArray()[0]<<8;
                                 for (int i = 0; i < 6; i++)
                                 {
@@ -865,7 +861,7 @@ namespace MotorManagerPage.ViewModels
                                     OtherESCFaultDataDto otherESCFaultDataDto = new OtherESCFaultDataDto();
                                     // BagNum is set only on the first of the six rows, so each
                                     // block is labelled once in the grid.
-                                    if (i == 0) otherESCFaultDataDto.BagNum = keyValuePairs2[fc];
+                                    if (i == 0) otherESCFaultDataDto.BagNum = blockCountByEsc[escNumber];
                                     otherESCFaultDataDto.FaultName =IdentifyFaultTypeHelper.DecodeFaults(BitConverter.ToUInt16(FaultTypeLow, 0));
                                     otherESCFaultDataDto.BusVoltage = BitConverter.ToInt16(BusVoltage, 0) / 10.0f;
                                     otherESCFaultDataDto.BusCurrent = BitConverter.ToInt16(BusCurrent, 0) / 10.0f;
@@ -880,18 +876,18 @@ namespace MotorManagerPage.ViewModels
                                     otherESCFaultDataDto.MosTemperature = MosTemperature;
                                     otherESCFaultDataDto.CapTemperature = CapTemperature;
                                     otherESCFaultDataDto.PowerOnCount = powercount;
-                                    keyValuePairs[fc].Add(otherESCFaultDataDto);
+                                    rowsByEsc[escNumber].Add(otherESCFaultDataDto);
                                 }
                             }
 
                         }
 
                     }
-                    foreach (var key in keyValuePairs.Keys)
+                    foreach (var key in rowsByEsc.Keys)
                     {
                         TabItemOtherESCFaultDataDto tabItemOtherESCFaultDataDto = new TabItemOtherESCFaultDataDto();
                         tabItemOtherESCFaultDataDto.ID = key;
-                        tabItemOtherESCFaultDataDto.OtherESCFaultData = new ObservableCollection<OtherESCFaultDataDto>(keyValuePairs[key]);
+                        tabItemOtherESCFaultDataDto.OtherESCFaultData = new ObservableCollection<OtherESCFaultDataDto>(rowsByEsc[key]);
                         TabItemOtherESCFaultDataList.Add(tabItemOtherESCFaultDataDto);
                     }
                     OtherByte_Save = data;
