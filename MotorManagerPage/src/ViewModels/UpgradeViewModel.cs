@@ -15,7 +15,6 @@ using SF.Common.CommonDevice.EntityOut;
 using SF.CommonDevice;
 using SharpCompress.Archives;
 using SharpCompress.Common;
-using SharpCompress.Writers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -182,7 +181,6 @@ namespace MotorManagerPage.ViewModels
                     UpgradeVerSelect_1DataLink = "";
                     var deviceTypeName = DeviceManager.Instance.CurrentDevice.DeviceTypeName;
                     var versionHardware = DeviceManager.Instance.CurrentDevice.VersionHardware;
-                    var versionFirmware = DeviceManager.Instance.CurrentDevice.VersionFirmware;
                     Update_Controller = deviceTypeName;
                     Update_Hardwareversion = versionHardware;
                 }
@@ -274,8 +272,7 @@ namespace MotorManagerPage.ViewModels
 
                 List<string> versionsInIni = new List<string>();
                 // 从 INI 文件中提取所有版本
-                string section = null;
-                section = $"{Update_Controller} {Update_Hardwareversion}";
+                string section = $"{Update_Controller} {Update_Hardwareversion}";
                 int batchCount = verinifile.ReadInteger(section, "batch", 0); // 读取版本的批次数
                 // Batches are read from the highest number down, so versions from later batches
                 // come first in the INI list. The loop does not run when "batch" is missing,
