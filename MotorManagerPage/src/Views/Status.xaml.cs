@@ -4,7 +4,6 @@ using SciChart.Charting.Visuals.Events;
 using SciChart.Data.Model;
 using System;
 using System.Collections.Generic;
-using System.Data.SqlTypes;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -56,7 +55,6 @@ namespace MotorManagerPage.Views
         public Status()
         {
             InitializeComponent();
-            var mainYAxis = chartSurface.YAxes.FirstOrDefault();
         }
 
 
@@ -70,9 +68,6 @@ namespace MotorManagerPage.Views
             // Points are filtered by the X visible range, so nothing can be fitted without it.
             if (chartSurface.XAxis?.VisibleRange == null)
                 return;
-
-            var mainYAxis = chartSurface.YAxes.FirstOrDefault();
-            var visibleRange = mainYAxis.VisibleRange;
 
             foreach (var axis in chartSurface.YAxes)
             {
@@ -98,10 +93,10 @@ namespace MotorManagerPage.Views
                         {
                             double xValue = Convert.ToDouble(xyDataSeries.XValues[i]);
 
-                            double min1 = Convert.ToDouble(visibleXRange.Min);
-                            double max1 = Convert.ToDouble(visibleXRange.Max);
+                            double minX = Convert.ToDouble(visibleXRange.Min);
+                            double maxX = Convert.ToDouble(visibleXRange.Max);
 
-                            if (xValue >= min1 && xValue <= max1)
+                            if (xValue >= minX && xValue <= maxX)
                             {
                                 double yValue = Convert.ToDouble(xyDataSeries.YValues[i]);
                                 minY = Math.Min(minY, yValue);
@@ -275,7 +270,7 @@ namespace MotorManagerPage.Views
                 mainGrid?.UpdateLayout();
                 rangeSlider?.UpdateLayout();
                 RefreshSliderPositionByBinding();
-            }), System.Windows.Threading.DispatcherPriority.Render);
+            }), DispatcherPriority.Render);
         }
         //监听滚动条与图表缩放
 
