@@ -541,8 +541,6 @@ namespace MotorManagerPage.ViewModels
                         // is stored as 5, so 0, 1 and 2 mean off, 1Hz and 2Hz. The read path maps
                         // 5 back to index 3.
                         if (setting2Hz == 3) setting2Hz = 5;
-                        var setting3SpeenMin = ESC_Seting_SpeedMin;
-                        var setting3SpeenMax = ESC_Seting_SpeedMax;
                         int setting4CanFlag = ESC_Seting4_CanFlag_Items.FindIndex((t) => t == Select_Seting4_CanFlag_Item);
                         int setting4CanRate = ESC_Seting4_CanRate_Items.FindIndex((t) => t == Select_Seting4_CanRate_Item);
                         DeviceManager.Instance.UpdateDeviceTapInfoSetting(taskParam.TapId,
@@ -552,8 +550,8 @@ namespace MotorManagerPage.ViewModels
                             setting2ColorR,
                             setting2ColorG,
                             setting2ColorB,
-                            setting3SpeenMin,
-                            setting3SpeenMax,
+                            ESC_Seting_SpeedMin,
+                            ESC_Seting_SpeedMax,
                             setting4CanFlag,
                             setting4CanRate
                             );
