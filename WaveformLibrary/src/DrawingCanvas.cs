@@ -96,11 +96,12 @@ namespace WaveformLibrary
             this.Children.Add(control);
             // ActualHeight is zero until layout has run.
             this.UpdateLayout();//强制实施渲染，才能获取到实际大小
-            double h = control.ActualHeight;
-            double H = this.ActualHeight;
+            double controlHeight = control.ActualHeight;
+            double canvasHeight = this.ActualHeight;
             // The top is set 5 pixels below the point, so the clamp keeps that offset inside the
-            // canvas: with H = 300, h = 50 and Y = 280, Y becomes 245 and the top 250.
-            if (point.Y + 5 + h > H) point.Y = H - h - 5;
+            // canvas: with a canvas 300 high, a control 50 high and Y = 280, Y becomes 245 and the
+            // top 250.
+            if (point.Y + 5 + controlHeight > canvasHeight) point.Y = canvasHeight - controlHeight - 5;
             Canvas.SetLeft(control, point.X + 5);
             Canvas.SetTop(control, point.Y + 5);
             Panel.SetZIndex(control, 1000);//让提示层显示在最前端
