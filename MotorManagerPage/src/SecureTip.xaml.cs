@@ -22,9 +22,9 @@ namespace MotorManagerPage
             CountdownEnd = endAction;
             // Only "en_US" selects English. Any other value, including a missing one, shows the
             // Chinese text.
-            string languae = Layui.Core.AppHelper.ConfigHelper.ReadValue("Languae");
+            string languageSetting = Layui.Core.AppHelper.ConfigHelper.ReadValue("Languae");
 
-            if (languae == "en_US")
+            if (languageSetting == "en_US")
             {
                 // Post-decrement: the text shows 5, then time becomes 4 for the first tick.
                 this.tbtip.Text = string.Format("Pay attention to safety, unlocking in {0} seconds countdown", time--);
@@ -61,8 +61,8 @@ namespace MotorManagerPage
             }
             else
             {
-                string languae = Layui.Core.AppHelper.ConfigHelper.ReadValue("Languae");
-                if (languae == "en_US")
+                string languageSetting = Layui.Core.AppHelper.ConfigHelper.ReadValue("Languae");
+                if (languageSetting == "en_US")
                 {
                     this.tbtip.Text = string.Format("Pay attention to safety, unlocking in {0} seconds countdown", time--);
                 }
