@@ -1,6 +1,3 @@
-using LayUI.Wpf;
-using System.Windows;
-
 namespace MotorManagerPage.Converters
 {
     /// <summary>

@@ -1516,9 +1516,9 @@ namespace MotorManagerPage.ViewModels
                 {
                     // 只在这里批量更新一次 X 轴范围
                     if (maxTotalCount > 10)
-                        XVisibleRange = new SciChart.Data.Model.DoubleRange(0, maxTotalCount);
+                        XVisibleRange = new DoubleRange(0, maxTotalCount);
                     else
-                        XVisibleRange = new SciChart.Data.Model.DoubleRange(0, 10);
+                        XVisibleRange = new DoubleRange(0, 10);
                 }
             }
             catch (Exception ex)
